@@ -2,12 +2,15 @@ namespace Cropper
 {
     using System;
     using System.Drawing;
+    using System.Drawing.Drawing2D;
+    using System.Drawing.Imaging;
     using System.IO;
     using System.Windows.Forms;
 
     public class Form1 : System.Windows.Forms.Form
     {
         private System.Windows.Forms.MenuStrip menuStrip1;
+        internal System.Windows.Forms.ToolStripMenuItem saveToolStripMenuItem;
         internal System.Windows.Forms.ToolStripMenuItem optionsToolStripMenuItem;
 
         internal Size _size;
@@ -37,6 +40,11 @@ namespace Cropper
         /// </summary>
         internal Rectangle _rectCrop;
 
+        /// <summary>
+        /// The folder saved pictures go to, null until the user picks one
+        /// </summary>
+        internal string _strOutputFolder;
+
         private Point _ptDragStart;
 
         private Point _ptCropStart;
@@ -62,13 +70,23 @@ namespace Cropper
         private void InitializeComponent()
         {
             menuStrip1 = new System.Windows.Forms.MenuStrip();
+            saveToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             optionsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             menuStrip1.SuspendLayout();
             this.SuspendLayout();
             // 
+            // saveToolStripMenuItem (before menuStrip1: Mono registers a shortcut only when its item is added)
+            // 
+            saveToolStripMenuItem.Name = "saveToolStripMenuItem";
+            saveToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.S)));
+            saveToolStripMenuItem.Size = new System.Drawing.Size(43, 20);
+            saveToolStripMenuItem.Text = "&Save";
+            saveToolStripMenuItem.Click += new System.EventHandler(this.saveToolStripMenuItem_Click);
+            // 
             // menuStrip1
             // 
             menuStrip1.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
+            saveToolStripMenuItem,
             optionsToolStripMenuItem});
             menuStrip1.Location = new System.Drawing.Point(0, 0);
             menuStrip1.Name = "menuStrip1";
@@ -171,6 +189,49 @@ namespace Cropper
             return new RectangleF((ClientSize.Width - width) / 2, top + (ClientSize.Height - top - height) / 2, width, height);
         }
 
+        private void saveToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            if (_image == null)
+                return;
+            if (_strOutputFolder == null)
+            {
+                using (FolderBrowserDialog dialog = new FolderBrowserDialog())
+                {
+                    dialog.SelectedPath = Path.GetDirectoryName(_strPath);
+                    if (dialog.ShowDialog(this) != DialogResult.OK)
+                        return;
+                    _strOutputFolder = dialog.SelectedPath;
+                }
+            }
+            string strFile = Path.Combine(_strOutputFolder, _strFilePrefix + Path.GetFileNameWithoutExtension(_strPath) + _strFileSuffix + ".jpg");
+            if (_fWarnOverwrite && File.Exists(strFile)
+                && (MessageBox.Show(this, strFile + " exists. Overwrite it?", "Cropper", MessageBoxButtons.YesNo) != DialogResult.Yes))
+                return;
+
+            Size sizeOutput = _rectCrop.Size;
+            if (_fScale && (_size.Width != 0) && (_size.Height != 0))
+            {
+                sizeOutput = _size;
+                if (_FWholePicture())
+                {
+                    // a whole picture taken for mixed orientation fits inside the output size
+                    float scale = Math.Min((float)_size.Width / _rectCrop.Width, (float)_size.Height / _rectCrop.Height);
+                    sizeOutput = new Size((int)Math.Round(_rectCrop.Width * scale), (int)Math.Round(_rectCrop.Height * scale));
+                }
+            }
+            using (Bitmap bitmap = new Bitmap(sizeOutput.Width, sizeOutput.Height))
+            {
+                using (Graphics graphics = Graphics.FromImage(bitmap))
+                {
+                    graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                    graphics.DrawImage(_image, new Rectangle(Point.Empty, sizeOutput), _rectCrop, GraphicsUnit.Pixel);
+                }
+                EncoderParameters parameters = new EncoderParameters(1);
+                parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)_quality);
+                bitmap.Save(strFile, Array.Find(ImageCodecInfo.GetImageEncoders(), codec => codec.MimeType == "image/jpeg"), parameters);
+            }
+        }
+
         private void optionsToolStripMenuItem_Click(object sender, EventArgs e)
         {
             using (CropOptions options = new CropOptions(_size, _quality, _fScale, _fFullPictureForMixed, _fResetOutput,
@@ -206,6 +267,8 @@ namespace Cropper
             if (_image != null)
                 _image.Dispose();
             _image = image;
+            if (_fResetOutput && (Path.GetDirectoryName(strPath) != Path.GetDirectoryName(_strPath)))
+                _strOutputFolder = null;
             _strPath = strPath;
             this.Text = Path.GetFileName(strPath);
             _LayFrame();
@@ -224,6 +287,8 @@ namespace Cropper
 
         private void Form1_MouseDown(object sender, MouseEventArgs e)
         {
+            if ((e.Button == MouseButtons.Right) && _fRightClickSave)
+                saveToolStripMenuItem.PerformClick();
             _ptDragStart = e.Location;
             _ptCropStart = _rectCrop.Location;
         }

@@ -2,6 +2,7 @@ namespace Cropper.Tests
 {
     using System;
     using System.Drawing;
+    using System.Drawing.Drawing2D;
     using System.Drawing.Imaging;
     using System.IO;
     using System.Reflection;
@@ -14,8 +15,11 @@ namespace Cropper.Tests
 
         private readonly Form1 _form = new Form1();
 
+        private EventHandler _idle;
+
         public void Dispose()
         {
+            Application.Idle -= _idle;
             _form.Dispose();
             Directory.Delete(_strFolder, true);
         }
@@ -24,7 +28,9 @@ namespace Cropper.Tests
         {
             string strPath = Path.Combine(_strFolder, strName);
             using (Bitmap bitmap = new Bitmap(width, height))
+            using (Graphics graphics = Graphics.FromImage(bitmap))
             {
+                graphics.FillRectangle(new HatchBrush(HatchStyle.DiagonalCross, Color.Navy, Color.Gold), 0, 0, width, height);
                 bitmap.Save(strPath, ImageFormat.Png);
             }
             return strPath;
@@ -47,22 +53,21 @@ namespace Cropper.Tests
         /// <summary>
         /// _OnDialog - acts once on the first modal window that opens over Form1
         /// </summary>
-        private static void _OnDialog(Action<Form> act)
+        private void _OnDialog(Action<Form> act)
         {
-            EventHandler idle = null;
-            idle = (sender, e) =>
+            _idle = (sender, e) =>
             {
                 foreach (Form form in Application.OpenForms)
                 {
                     if (form.Modal)
                     {
-                        Application.Idle -= idle;
+                        Application.Idle -= _idle;
                         act(form);
                         return;
                     }
                 }
             };
-            Application.Idle += idle;
+            Application.Idle += _idle;
         }
 
         [Fact]
@@ -143,6 +148,131 @@ namespace Cropper.Tests
             Assert.True(fMessage);
             Assert.Equal(new Size(30, 20), _form._image.Size);
             Assert.Equal("before.png", _form.Text);
+        }
+    
+        private string _Saved(string strName)
+        {
+            _form.saveToolStripMenuItem.PerformClick();
+            return Path.Combine(_form._strOutputFolder ?? _strFolder, strName);
+        }
+
+        [Fact]
+        public void DroppedPictureIsSavedAsJpegOfOutputSize()
+        {
+            _form._size = new Size(60, 40);
+            _form._fScale = true;
+            _form._strFilePrefix = "pre-";
+            _form._strFileSuffix = "-suf";
+            _form._strOutputFolder = Directory.CreateDirectory(Path.Combine(_strFolder, "out")).FullName;
+            _Drop(_Picture("photo.png", 400, 200));
+
+            object[] args = { Message.Create(_form.Handle, 0x100, (IntPtr)Keys.S, IntPtr.Zero), Keys.Control | Keys.S };
+            Assert.True((bool)typeof(Form).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_form, args));
+
+            using (Image saved = Image.FromFile(Path.Combine(_form._strOutputFolder, "pre-photo-suf.jpg")))
+            {
+                Assert.Equal(ImageFormat.Jpeg, saved.RawFormat);
+                Assert.Equal(new Size(60, 40), saved.Size);
+            }
+        }
+
+        [Theory]
+        [InlineData(false, 400, 200, 300, 200)]
+        [InlineData(true, 200, 400, 20, 40)]
+        public void SavedSizeIsFrameUnscaledAndWholePictureFitsOutput(bool fScale, int pictureWidth, int pictureHeight, int width, int height)
+        {
+            _form._size = new Size(60, 40);
+            _form._fScale = fScale;
+            _form._strOutputFolder = _strFolder;
+            _Drop(_Picture("photo.png", pictureWidth, pictureHeight));
+
+            using (Image saved = Image.FromFile(_Saved("photo.jpg")))
+            {
+                Assert.Equal(new Size(width, height), saved.Size);
+            }
+        }
+
+        [Fact]
+        public void LowerQualityGivesSmallerFile()
+        {
+            _form._strOutputFolder = _strFolder;
+            _Drop(_Picture("photo.png", 200, 200));
+            _form._quality = 10;
+            _form._strFileSuffix = "10";
+            long lengthLow = new FileInfo(_Saved("photo10.jpg")).Length;
+            _form._quality = 90;
+            _form._strFileSuffix = "90";
+            long lengthHigh = new FileInfo(_Saved("photo90.jpg")).Length;
+
+            Assert.True(lengthLow < lengthHigh, lengthLow + " >= " + lengthHigh);
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void RightClickSavesOnlyWhenSet(bool fRightClickSave)
+        {
+            _form._fRightClickSave = fRightClickSave;
+            _form._strOutputFolder = _strFolder;
+            _Drop(_Picture("photo.png", 40, 30));
+
+            _Raise("OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, 10, 10, 0));
+
+            Assert.Equal(fRightClickSave, File.Exists(Path.Combine(_strFolder, "photo.jpg")));
+        }
+
+        [Theory]
+        [InlineData(true)]
+        [InlineData(false)]
+        public void PictureFromOtherFolderForgetsOutputOnlyWhenSet(bool fResetOutput)
+        {
+            _form._fResetOutput = fResetOutput;
+            _Drop(_Picture("first.png", 40, 30));
+            _form._strOutputFolder = _strFolder;
+            string strOther = Directory.CreateDirectory(Path.Combine(_strFolder, "other")).FullName;
+            File.Move(_Picture("second.png", 40, 30), Path.Combine(strOther, "second.png"));
+
+            _Drop(Path.Combine(strOther, "second.png"));
+
+            Assert.Equal(fResetOutput ? null : _strFolder, _form._strOutputFolder);
+        }
+
+        [Theory]
+        [InlineData(DialogResult.OK)]
+        [InlineData(DialogResult.Cancel)]
+        public void FirstSaveAsksForFolderInPictureFolder(DialogResult result)
+        {
+            _Drop(_Picture("photo.png", 40, 30));
+            _OnDialog(dialog => dialog.DialogResult = result);
+
+            _form.saveToolStripMenuItem.PerformClick();
+
+            Assert.Equal(result == DialogResult.OK ? _strFolder : null, _form._strOutputFolder);
+            Assert.Equal(result == DialogResult.OK, File.Exists(Path.Combine(_strFolder, "photo.jpg")));
+        }
+
+        [Theory]
+        [InlineData(true, DialogResult.No, false)]
+        [InlineData(true, DialogResult.Yes, true)]
+        [InlineData(false, DialogResult.No, true)]
+        public void OverwriteAsksOnlyWhenSet(bool fWarnOverwrite, DialogResult answer, bool fOverwritten)
+        {
+            _form._fWarnOverwrite = fWarnOverwrite;
+            _form._strOutputFolder = _strFolder;
+            _Drop(_Picture("photo.png", 40, 30));
+            string strFile = Path.Combine(_strFolder, "photo.jpg");
+            File.WriteAllText(strFile, "old");
+            bool fAsked = false;
+            _OnDialog(box =>
+            {
+                fAsked = true;
+                box.DialogResult = answer;
+            });
+
+            _form.saveToolStripMenuItem.PerformClick();
+
+            Assert.Equal(fWarnOverwrite, fAsked);
+            Assert.Equal(fOverwritten, new FileInfo(strFile).Length != 3);
         }
     }
 }
