@@ -80,7 +80,6 @@ namespace Cropper.Tests
             Assert.Equal(new Size(40, 30), _form._image.Size);
             Assert.Equal(new Rectangle(0, 0, 40, 30), _form._rectCrop);
             Assert.Equal("dropped.png", _form.Text);
-            File.Delete(strPath);
         }
 
         [Theory]
