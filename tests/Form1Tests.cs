@@ -44,9 +44,9 @@ namespace Cropper.Tests
             typeof(Control).GetMethod(strMethod, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(_form, new object[] { e });
         }
 
-        private void _Drop(string strPath)
+        private void _Drop(params string[] astrPath)
         {
-            DataObject data = new DataObject(DataFormats.FileDrop, new string[] { strPath });
+            DataObject data = new DataObject(DataFormats.FileDrop, astrPath);
             _Raise("OnDragDrop", new DragEventArgs(data, 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
         }
 
@@ -73,9 +73,7 @@ namespace Cropper.Tests
         [Fact]
         public void DroppedPictureIsShownWithItsFrame()
         {
-            string strPath = _Picture("dropped.png", 40, 30);
-            _Raise("OnDragDrop", new DragEventArgs(new DataObject(DataFormats.FileDrop, new string[] { strPath, "other.png" }),
-                                                   0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy));
+            _Drop(_Picture("dropped.png", 40, 30), "other.png");
 
             Assert.Equal(new Size(40, 30), _form._image.Size);
             Assert.Equal(new Rectangle(0, 0, 40, 30), _form._rectCrop);
