@@ -133,6 +133,7 @@ namespace Cropper
             // button2
             // 
             button2.AutoSize = true;
+            button2.CausesValidation = false;
             button2.DialogResult = System.Windows.Forms.DialogResult.Cancel;
             button2.Location = new System.Drawing.Point(67, 285);
             button2.Margin = new System.Windows.Forms.Padding(2);

@@ -1,6 +1,7 @@
 namespace Cropper.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.Drawing;
     using System.Drawing.Drawing2D;
     using System.Drawing.Imaging;
@@ -51,17 +52,18 @@ namespace Cropper.Tests
         }
 
         /// <summary>
-        /// _OnDialog - acts once on the first modal window that opens over Form1
+        /// _OnDialog - acts once on each modal window that opens over Form1
         /// </summary>
         private void _OnDialog(Action<Form> act)
         {
+            List<Form> forms = new List<Form>();
             _idle = (sender, e) =>
             {
                 foreach (Form form in Application.OpenForms)
                 {
-                    if (form.Modal)
+                    if (form.Modal && !forms.Contains(form))
                     {
-                        Application.Idle -= _idle;
+                        forms.Add(form);
                         act(form);
                         return;
                     }
@@ -97,6 +99,32 @@ namespace Cropper.Tests
 
             Assert.Equal(new Size(width, height), _form._size);
             Assert.Equal(width == 0 ? new Rectangle(0, 0, 300, 200) : new Rectangle(0, 50, 300, 100), _form._rectCrop);
+        }
+
+        [Fact]
+        public void OptionsCancelIsTakenWithQualityOutOfRange()
+        {
+            string strActive = null;
+            _OnDialog(dialog =>
+            {
+                if (!(dialog is CropOptions))
+                {
+                    dialog.Close();
+                    return;
+                }
+                Control tbxQuality = dialog.Controls.Find("tbxQuality", true)[0];
+                tbxQuality.Text = "150";
+                tbxQuality.Select();
+                Button button2 = (Button)dialog.Controls.Find("button2", true)[0];
+                button2.Select();
+                strActive = dialog.ActiveControl.Name;
+                button2.PerformClick();
+            });
+
+            _form.optionsToolStripMenuItem.PerformClick();
+
+            Assert.Equal("button2", strActive);
+            Assert.Equal(100, _form._quality);
         }
 
         [Theory]
