@@ -19,7 +19,7 @@ namespace Cropper
         private System.Windows.Forms.Label label3;
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.MaskedTextBox tbxQuality;
-        private System.Windows.Forms.CheckBox chkResetOuput;
+        private System.Windows.Forms.CheckBox chkResetOutput;
         private System.Windows.Forms.CheckBox chkRightClickSave;
         private System.Windows.Forms.CheckBox chkWarnOverwrite;
 
@@ -81,7 +81,7 @@ namespace Cropper
             label3 = new System.Windows.Forms.Label();
             groupBox1 = new System.Windows.Forms.GroupBox();
             tbxQuality = new System.Windows.Forms.MaskedTextBox();
-            chkResetOuput = new System.Windows.Forms.CheckBox();
+            chkResetOutput = new System.Windows.Forms.CheckBox();
             chkRightClickSave = new System.Windows.Forms.CheckBox();
             chkWarnOverwrite = new System.Windows.Forms.CheckBox();
             helpProvider1 = new System.Windows.Forms.HelpProvider();
@@ -221,16 +221,16 @@ namespace Cropper
             tbxQuality.TabIndex = 3;
             tbxQuality.Validating += new System.ComponentModel.CancelEventHandler(tbxQuality_Validating);
             // 
-            // chkResetOuput
+            // chkResetOutput
             // 
-            chkResetOuput.AutoSize = true;
-            chkResetOuput.Location = new System.Drawing.Point(5, 39);
-            chkResetOuput.Margin = new System.Windows.Forms.Padding(2);
-            chkResetOuput.Name = "chkResetOuput";
-            chkResetOuput.Size = new System.Drawing.Size(229, 17);
-            chkResetOuput.TabIndex = 1;
-            chkResetOuput.Text = "Prompt for new output when input changes";
-            chkResetOuput.UseVisualStyleBackColor = true;
+            chkResetOutput.AutoSize = true;
+            chkResetOutput.Location = new System.Drawing.Point(5, 39);
+            chkResetOutput.Margin = new System.Windows.Forms.Padding(2);
+            chkResetOutput.Name = "chkResetOutput";
+            chkResetOutput.Size = new System.Drawing.Size(229, 17);
+            chkResetOutput.TabIndex = 1;
+            chkResetOutput.Text = "Prompt for new output when input changes";
+            chkResetOutput.UseVisualStyleBackColor = true;
             // 
             // chkRightClickSave
             // 
@@ -259,7 +259,7 @@ namespace Cropper
             groupBox2.Controls.Add(chkWarnOverwrite);
             groupBox2.Controls.Add(chkMixedOrientation);
             groupBox2.Controls.Add(chkRightClickSave);
-            groupBox2.Controls.Add(chkResetOuput);
+            groupBox2.Controls.Add(chkResetOutput);
             groupBox2.Location = new System.Drawing.Point(9, 170);
             groupBox2.Name = "groupBox2";
             groupBox2.Size = new System.Drawing.Size(312, 110);
@@ -513,7 +513,7 @@ namespace Cropper
             tbxQuality.Text = Quality.ToString();
             chkScale.Checked = FScale;
             chkMixedOrientation.Checked = FFullPictureForMixed;
-            chkResetOuput.Checked = FResetOutput;
+            chkResetOutput.Checked = FResetOutput;
             chkRightClickSave.Checked = FRightClickSave;
             chkWarnOverwrite.Checked = FWarnOverwrite;
             tbxFilePrefix.Text = StrFilePrefix;
@@ -532,7 +532,7 @@ namespace Cropper
                 Quality = quality;
             FScale = chkScale.Checked;
             FFullPictureForMixed = chkMixedOrientation.Checked;
-            FResetOutput = chkResetOuput.Checked;
+            FResetOutput = chkResetOutput.Checked;
             FRightClickSave = chkRightClickSave.Checked;
             FWarnOverwrite = chkWarnOverwrite.Checked;
             StrFilePrefix = tbxFilePrefix.Text;
