@@ -346,8 +346,8 @@ namespace Cropper
             this.ShowInTaskbar = false;
             this.SizeGripStyle = System.Windows.Forms.SizeGripStyle.Hide;
             this.Text = "Drag-n-Crop Options";
-            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.SizePicker_FormClosing);
-            this.Load += new System.EventHandler(this.SizePicker_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.CropOptions_FormClosing);
+            this.Load += new System.EventHandler(this.CropOptions_Load);
             groupBox1.ResumeLayout(false);
             groupBox1.PerformLayout();
             groupBox2.ResumeLayout(false);
@@ -506,7 +506,7 @@ namespace Cropper
             this.Height = Math.Max(this.Height, bottom);
         }
 
-        private void SizePicker_Load(object sender, EventArgs e)
+        private void CropOptions_Load(object sender, EventArgs e)
         {
             tbxWidth.Text = SizeInput.Width.ToString();
             tbxHeight.Text = SizeInput.Height.ToString();
@@ -522,7 +522,7 @@ namespace Cropper
 
         }
 
-        private void SizePicker_FormClosing(object sender, FormClosingEventArgs e)
+        private void CropOptions_FormClosing(object sender, FormClosingEventArgs e)
         {
             int width, height;
             if (int.TryParse(tbxWidth.Text, out width) && int.TryParse(tbxHeight.Text, out height))
